@@ -75,7 +75,9 @@ namespace WelsaVik
         ETIP_ARROW,		//矢印形式の矢先
         ETIP_POINT,		//ポインタ形式の矢先
         ETIP_SLASH,		//斜線形式の矢先
-        ETIP_MAX
+        ETIP_MAX,
+        ETIP_UD = 1,		//寸法線上の矢先（Dimcommの端部処理）
+        ETIP_U = 2		//寸法線の外の延長線上の矢先（Dimcommの端部処理）
     }
 
     //寸法線矢先の元データの種類

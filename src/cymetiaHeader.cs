@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using netDxf;
-using netDxf.Header;
-using netDxf.Blocks;
 using netDxf.Entities;
 using netDxf.Tables;
 using netDxf.Objects;

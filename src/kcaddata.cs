@@ -249,13 +249,13 @@ namespace WelsaVik
 				dxf.AddEntity(line);
 				// Each end gets its own arrowhead: the first is drawn at st pointing away from ed,
 				// the second at ed pointing away from st.
-				if (const1 != ETIP.TIP_NON) {
+				if (const1 != ETIP.ETIP_NON) {
 					// SetupBase is called before every arrowhead so the tip takes the layer and
 					// colour of this line.
 					kcadelement.SetupBase(layer, aciCol);
 					kcadelement.SetupTipLine(dxf, st, ed, const1, tipSize1);
 				}
-				if (const2 != ETIP.TIP_NON) {
+				if (const2 != ETIP.ETIP_NON) {
 					kcadelement.SetupBase(layer, aciCol);
 					kcadelement.SetupTipLine(dxf, ed, st, const2, tipSize2);
 				}
@@ -329,13 +329,10 @@ namespace WelsaVik
 				// 開始、終了の角度がDXFなどと逆のものがあるため補正する
 				// 渡すのはArcで返ってくる角度は一時的なstart,endを保持する
 				double start, end;
-				// makeAutoCADEndDeg turns start plus sweep into DXF start and end angles. When it
-				// reports that the ends were swapped, the arrowheads are swapped too so each one
-				// stays on its drawn end.
-				bool swapEndDeg = kcadelement.makeAutoCADEndDeg(st, kakudo, out start, out end);
-				if (swapEndDeg) {
-					kcadelement.swapArrow(ref const1, ref const2, ref tipSize1, ref tipSize2);
-				}
+				// makeAutoCADEndDeg turns start plus sweep into DXF start and end angles. The
+				// arrowheads below are placed from st and kakudo, so each one stays on its drawn
+				// end without being swapped.
+				kcadelement.makeAutoCADEndDeg(st, kakudo, out start, out end);
 
 				Vector3 cc = new Vector3(c.x, c.y, 0);
 				netDxf.Entities.Arc arc = new netDxf.Entities.Arc(cc, r, start, end);
@@ -343,17 +340,16 @@ namespace WelsaVik
 				arc.Layer = new Layer(layer);
 				arc.LineType = lineType;
 				dxf.AddEntity(arc);
-				if (const1 != ETIP.TIP_NON) {
+				if (const1 != ETIP.ETIP_NON) {
 					// The tip direction is tangent to the arc, 90 degrees from the radius and
 					// signed by the sweep direction; for example, with st 0 and kakudo +45 the
 					// first tip uses 90.
 					double rad = st + 90 * kcadmath.GetSigned(kakudo);
 					kcadelement.SetupBase(layer, aciCol);
-					// Tips use the original st and kakudo, not the swapped start and end, which is
-					// why the arrow types were swapped above.
+					// Tips use the original st and kakudo, not the swapped start and end.
 					kcadelement.SetupTipArc(dxf, c, r, st, rad, const1, tipSize1);
 				}
-				if (const2 != ETIP.TIP_NON) {
+				if (const2 != ETIP.ETIP_NON) {
 					// The second tip sits at st + kakudo; with st 0 and kakudo +45 its direction
 					// is 45 - 90 = -45.
 					double rad = st + kakudo - 90 * kcadmath.GetSigned(kakudo);
@@ -479,7 +475,7 @@ namespace WelsaVik
 				// is given both tip types to decide on.
 				kcadelement.SetupBase(layer, aciCol);
 
-				kcadelement.SetupTipEllipseArc(dxf, p, width, height, start, end,
+				kcadelement.SetupTipEllipseArc(dxf, p, width, height, start, end - start,
 					rotate, const1, tipSize1, const2, tipSize2);
 			}
 			catch (Exception exp) {

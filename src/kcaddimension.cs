@@ -2,7 +2,6 @@ using System;
 using System.Text;
 
 using netDxf;
-using netDxf.Header;
 using netDxf.Tables;
 using netDxf.Entities;
 using System.Windows.Forms;
