@@ -35,9 +35,12 @@ namespace WelsaVik.Tests
 		}
 
 		// 1つの図面（Frameの原点は(10,20)）を変換してDXFの要素を返す
-		public List<DxfEntity> Convert(string records)
+		public List<DxfEntity> Convert(string records) { return Convert2(Head + records); }
+
+		// ヘッダも含めた図面を変換する
+		public List<DxfEntity> Convert2(string text)
 		{
-			string path = Write("d", Head + records);
+			string path = Write("d", text);
 			Result = MainForm.ConvertFiles(new[] { path }, p => E上書き確認.はい, (p, r) => E上書き確認.再試行キャンセル);
 			return Read(Path.ChangeExtension(path, ".dxf"));
 		}
@@ -60,5 +63,26 @@ namespace WelsaVik.Tests
 		}
 
 		public void Dispose() { Directory.Delete(Dir, true); }
+	}
+
+	// 読んだDXFの要素を探す
+	static class DxfFind
+	{
+		static bool Near(double a, double b) { return Math.Abs(a - b) < 1e-6; }
+		static bool At(DxfEntity e, int code, double x, double y) { return Near(e.Num(code), x) && Near(e.Num(code + 10), y); }
+
+		public static List<DxfEntity> Of(this List<DxfEntity> d, string type) { return d.Where(e => e.Type == type).ToList(); }
+
+		// 向きを問わずに端点が合う線
+		public static bool HasLine(this List<DxfEntity> d, double x1, double y1, double x2, double y2)
+		{
+			return d.Of("LINE").Any(e => (At(e, 10, x1, y1) && At(e, 11, x2, y2)) || (At(e, 10, x2, y2) && At(e, 11, x1, y1)));
+		}
+
+		// 点から出る線の数（矢印の矢先は2本）
+		public static int LinesFrom(this List<DxfEntity> d, double x, double y) { return d.Of("LINE").Count(e => At(e, 10, x, y)); }
+
+		// 中心が点にある円の数（ポインタの矢先は2つ）
+		public static int CirclesAt(this List<DxfEntity> d, double x, double y) { return d.Of("CIRCLE").Count(e => At(e, 10, x, y)); }
 	}
 }
