@@ -35,10 +35,10 @@ namespace WelsaVik.Tests
 		}
 
 		// 1つの図面（Frameの原点は(10,20)）を変換してDXFの要素を返す
-		public List<DxfEntity> Convert(string records) { return Convert2(Head + records); }
+		public List<DxfEntity> Convert(string records) { return ConvertText(Head + records); }
 
 		// ヘッダも含めた図面を変換する
-		public List<DxfEntity> Convert2(string text)
+		public List<DxfEntity> ConvertText(string text)
 		{
 			string path = Write("d", text);
 			Result = MainForm.ConvertFiles(new[] { path }, p => E上書き確認.はい, (p, r) => E上書き確認.再試行キャンセル);
