@@ -4,6 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using WelsaVik;
+using Xunit;
+
+// 変換はkcadelementの静的なメッセージと矢先の表を使うので、テストを並べて走らせない
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace WelsaVik.Tests
 {
