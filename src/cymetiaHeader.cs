@@ -291,9 +291,7 @@ namespace WelsaVik
 		// Pixels are filled column by column, with x in the outer loop.
 		for (int i = 0; i < CymetiaImage.Width; i++) {
 			for (int j = 0; j < CymetiaImage.Height; j++) {
-				// FromArgb is given a palette index of 0 to 15 as an ARGB value, which is almost
-				// fully transparent.
-				rgb = Color.FromArgb((int)Kcadimage[nCnt++]);
+				rgb = Palette16[Kcadimage[nCnt++]];
 				CymetiaImage.SetPixel(i, j, rgb);
 			}
 		}
@@ -303,13 +301,20 @@ namespace WelsaVik
 		}
 		catch (System.Exception)
 		{
-		if (CymetiaImage != null)
+		if (CymetiaImage != null) {
+			CymetiaImage.Dispose();
 			CymetiaImage = null;
+		}
 		if (rowdata != null)
 			rowdata = null;
 		return false;
 		}
 		}
+		/******16色のパレット　GetColor16の番号の色****/
+		private static readonly Color[] Palette16 = {
+			Color.Black, Color.Maroon, Color.Green, Color.Olive, Color.Navy, Color.Purple, Color.Teal, Color.Silver,
+			Color.Gray, Color.Red, Color.Lime, Color.Yellow, Color.Blue, Color.Fuchsia, Color.Aqua, Color.White
+		};
 		/******16色の色測定****/
 		private byte GetColor16(char setclr)
 		{

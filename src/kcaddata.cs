@@ -621,15 +621,15 @@ namespace WelsaVik
 				sp.LineType = lineType;
 
 				dxf.AddEntity(sp);
-
-				// The buffer and the first-point flag are reset only when the spline is added. If
-				// an exception is thrown, the vertices stay and are merged into the next Spset
-				// group.
-				vertexes.Clear();
-				firstSpline = false;
 			}
 			catch (Exception ex) {
 				kcadelement.SetMessage("SetSpline NG");
+			}
+			finally {
+				// The buffer and the first-point flag are reset even when the spline fails, so
+				// its vertices are not merged into the next Spset group.
+				vertexes.Clear();
+				firstSpline = false;
 			}
 
 		}

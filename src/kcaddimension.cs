@@ -809,6 +809,8 @@ namespace WelsaVik
             ETIPSIZE epTipSize = ETIPSIZE.ETIPSIZE_NON;		//矢印サイズ2
             zTipType = ETIP.ETIP_NON;
             ETIPSIZE zTipSize = ETIPSIZE.ETIPSIZE_NON;		//矢印サイズ3
+            ETIP zEndTipType = ETIP.ETIP_NON;				//矢印4
+            ETIPSIZE zEndTipSize = ETIPSIZE.ETIPSIZE_NON;	//矢印サイズ4
             if (DirectionStart == (int)ETIP.ETIP_UD)
             {
                 spTipType = STiptype;
@@ -824,6 +826,11 @@ namespace WelsaVik
             {
                 epTipType = ETiptype;
                 epTipSize = ETipsize;
+            }
+            else if (DirectionEnd == (int)ETIP.ETIP_U)
+            {
+                zEndTipType = ETiptype;
+                zEndTipSize = ETipsize;
             }
 
             // This default radius is used for subtypes 28 and 29. Subtype 27 replaces it with the
@@ -965,13 +972,11 @@ namespace WelsaVik
                 arc3.Layer = new Layer( Dimlayer );
                 arc3.LineType = Dimpentyep;
                 dxf.AddEntity( arc3 );
-                if ( (int)zTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+                if ( (int)zEndTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
                 {
-                    // This sign is taken from the summed angle rather than the sweep. It is also
-                    // the start-side arrow type that is reused at the end extension.
-                    double ka = angleS + angleSweep + 90.0 * kcadmath.GetSigned( angleS + angleSweep + startAidAngle );
+                    double ka = angleS + angleSweep + 90.0 * kcadmath.GetSigned( angleSweep );
                     kcadelement.SetupBase( Dimlayer, Dimcolor );
-                    kcadelement.SetupTipArc( dxf, pc, radius, angleS + angleSweep, ka, zTipType, zTipSize );
+                    kcadelement.SetupTipArc( dxf, pc, radius, angleS + angleSweep, ka, zEndTipType, zEndTipSize );
                 }
             }
             MakeDimstr( TXTPOS_TYPE.TPOS_HOZ );
@@ -1059,7 +1064,11 @@ namespace WelsaVik
                 }
                 total += charLen;
             }
-            // 最後の文字の文字間は除く
+            // 最後の文字の文字間は除く　空の文字列は0のまま
+            if (workstr.Length == 0)
+            {
+                return total;
+            }
             ch = workstr.Substring(workstr.Length - 1, 1);
             byteCount = enc.GetByteCount(ch);
             if (byteCount == 1)

@@ -249,8 +249,10 @@ public static class kcadelement
 		}
 		szTotalPx = szTotalPx + addPx;
 	}
-	// This uses the loop index after it ends, so an empty string (or one that is all escapes)
-	// throws here.
+	// This uses the loop index after it ends. An empty string (or one that is all escapes) has no
+	// last character, and its length is 0.
+	if ( i == 0 )
+		return szTotalPx;
 	newcmb = workstr.Substring(i - 1, 1);
 	szLen = enc.GetByteCount(newcmb);
 	if ( szLen == 1 ) {
@@ -305,15 +307,17 @@ public static class kcadelement
 			}
 			szTotalPx = szTotalPx + addPx;
 		}
-		newcmb = workstr.Substring(i - 1, 1);
-		szLen = enc.GetByteCount(newcmb);
-		if ( szLen == 1 ) {
-			szTotalPx -= strspace * strratio;
-			PxRightCnt = szTotalPx - strwidth * strratio * 0.5;
-		}
-		else {
-			szTotalPx -= strspace;
-			PxRightCnt = szTotalPx - strwidth * 0.5;
+		if ( i > 0 ) {
+			newcmb = workstr.Substring(i - 1, 1);
+			szLen = enc.GetByteCount(newcmb);
+			if ( szLen == 1 ) {
+				szTotalPx -= strspace * strratio;
+				PxRightCnt = szTotalPx - strwidth * strratio * 0.5;
+			}
+			else {
+				szTotalPx -= strspace;
+				PxRightCnt = szTotalPx - strwidth * 0.5;
+			}
 		}
 		LenTotal =szTotalPx;
 		PxCenter = szTotalPx * 0.5;
@@ -597,9 +601,12 @@ public static class kcadelement
 	public static double getWidthFactor(string workstr,double strwidth,double strheight,double strspace,double strratio)
 	{
 	workstr = FullCutEsc(workstr);
+	// An empty string has no length to compare, and is not narrowed.
+	if (workstr.Length == 0)
+		return 1.0;
 	double totallen = getStrLen(workstr,strwidth,strheight,strspace,strratio);
 	// Scaling by width/height compares the measured length with a text-height-based span. baselen
-	// assumes all characters are full-width, so an empty string divides by a non-positive length.
+	// assumes all characters are full-width.
 	totallen *= (strwidth / strheight);
 	double baselen = strwidth * workstr.Length + strspace * (workstr.Length - 1);
 	return (totallen / baselen);

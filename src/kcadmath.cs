@@ -314,9 +314,11 @@ namespace WelsaVik
         /// <param name="pt3">終点</param>
         /// <param name="cp">中心座標戻り値</param>
         /// <param name="r">戻り値</param>
-        public static Boolean MakeArc3point(StPoint pt1, StPoint pt2, StPoint pt3, StPoint cp, out double r)
+        public static Boolean MakeArc3point(StPoint pt1, StPoint pt2, StPoint pt3, out StPoint cp, out double r)
         {
             r = (double)0.0;
+            cp.x = (double)0.0;
+            cp.y = (double)0.0;
             StPoint ii;
             StMathLine l1 = new StMathLine();
             StMathLine l2 = new StMathLine();
@@ -344,7 +346,7 @@ namespace WelsaVik
         }
 
 
-        public static Boolean MakeArcDegs(StPoint cp, StPoint sp, StPoint ep, double sdeg, double mdeg)
+        public static Boolean MakeArcDegs(StPoint cp, StPoint sp, StPoint ep, out double sdeg, out double mdeg)
         {
             sdeg = LineDeg(cp, sp);
             mdeg = LineDeg(cp, ep) - sdeg;
