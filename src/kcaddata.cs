@@ -238,8 +238,8 @@ namespace WelsaVik
 				// entity.
 				int weight = extractdata.ToInt(index++);
 
-				ETIP const1 = (ETIP)extractdata.ToInt(index++);
-				ETIP const2 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType1 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType2 = (ETIP)extractdata.ToInt(index++);
 				ETIPSIZE tipSize1 = (ETIPSIZE)extractdata.ToInt(index++);
 				ETIPSIZE tipSize2 = (ETIPSIZE)extractdata.ToInt(index++);
 				netDxf.Entities.Line line = new netDxf.Entities.Line(new Vector2(st.x, st.y), new Vector2(ed.x, ed.y));
@@ -249,15 +249,15 @@ namespace WelsaVik
 				dxf.AddEntity(line);
 				// Each end gets its own arrowhead: the first is drawn at st pointing away from ed,
 				// the second at ed pointing away from st.
-				if (const1 != ETIP.ETIP_NON) {
+				if (tipType1 != ETIP.ETIP_NON) {
 					// SetupBase is called before every arrowhead so the tip takes the layer and
 					// colour of this line.
 					kcadelement.SetupBase(layer, aciCol);
-					kcadelement.SetupTipLine(dxf, st, ed, const1, tipSize1);
+					kcadelement.SetupTipLine(dxf, st, ed, tipType1, tipSize1);
 				}
-				if (const2 != ETIP.ETIP_NON) {
+				if (tipType2 != ETIP.ETIP_NON) {
 					kcadelement.SetupBase(layer, aciCol);
-					kcadelement.SetupTipLine(dxf, ed, st, const2, tipSize2);
+					kcadelement.SetupTipLine(dxf, ed, st, tipType2, tipSize2);
 				}
 			}
 			catch (Exception exp) {
@@ -320,8 +320,8 @@ namespace WelsaVik
 				int lineColor = extractdata.ToInt(index++);
 				LineType lineType = kcadelement.GetLineType(lineColor);
 				int weight = extractdata.ToInt(index++);
-				ETIP const1 = (ETIP)extractdata.ToInt(index++);
-				ETIP const2 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType1 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType2 = (ETIP)extractdata.ToInt(index++);
 				ETIPSIZE tipSize1 = (ETIPSIZE)extractdata.ToInt(index++);
 				ETIPSIZE tipSize2 = (ETIPSIZE)extractdata.ToInt(index++);
 
@@ -340,21 +340,21 @@ namespace WelsaVik
 				arc.Layer = new Layer(layer);
 				arc.LineType = lineType;
 				dxf.AddEntity(arc);
-				if (const1 != ETIP.ETIP_NON) {
+				if (tipType1 != ETIP.ETIP_NON) {
 					// The tip direction is tangent to the arc, 90 degrees from the radius and
 					// signed by the sweep direction; for example, with st 0 and kakudo +45 the
 					// first tip uses 90.
 					double rad = st + 90 * kcadmath.GetSigned(kakudo);
 					kcadelement.SetupBase(layer, aciCol);
 					// Tips use the original st and kakudo, not the swapped start and end.
-					kcadelement.SetupTipArc(dxf, c, r, st, rad, const1, tipSize1);
+					kcadelement.SetupTipArc(dxf, c, r, st, rad, tipType1, tipSize1);
 				}
-				if (const2 != ETIP.ETIP_NON) {
+				if (tipType2 != ETIP.ETIP_NON) {
 					// The second tip sits at st + kakudo; with st 0 and kakudo +45 its direction
 					// is 45 - 90 = -45.
 					double rad = st + kakudo - 90 * kcadmath.GetSigned(kakudo);
 					kcadelement.SetupBase(layer, aciCol);
-					kcadelement.SetupTipArc(dxf, c, r, st + kakudo, rad, const2, tipSize2);
+					kcadelement.SetupTipArc(dxf, c, r, st + kakudo, rad, tipType2, tipSize2);
 				}
 			}
 			catch (Exception exp) {
@@ -440,8 +440,8 @@ namespace WelsaVik
 				int lineColor = extractdata.ToInt(index++);
 				LineType lineType = kcadelement.GetLineType(lineColor);
 				int weight = extractdata.ToInt(index++);
-				ETIP const1 = (ETIP)extractdata.ToInt(index++);
-				ETIP const2 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType1 = (ETIP)extractdata.ToInt(index++);
+				ETIP tipType2 = (ETIP)extractdata.ToInt(index++);
 				ETIPSIZE tipSize1 = (ETIPSIZE)extractdata.ToInt(index++);
 				ETIPSIZE tipSize2 = (ETIPSIZE)extractdata.ToInt(index++);
 
@@ -450,7 +450,7 @@ namespace WelsaVik
 				double start, end;
 				bool swapEndDeg = kcadelement.makeAutoCADEndDeg(startDeg, endDeg, out start, out end);
 				if (swapEndDeg) {
-					kcadelement.swapArrow(ref const1, ref const2, ref tipSize1, ref tipSize2);
+					kcadelement.swapArrow(ref tipType1, ref tipType2, ref tipSize1, ref tipSize2);
 				}
 
 				// swapXrYr may exchange the radii and adjust the rotation, so it must run before
@@ -476,7 +476,7 @@ namespace WelsaVik
 				kcadelement.SetupBase(layer, aciCol);
 
 				kcadelement.SetupTipEllipseArc(dxf, p, width, height, start, end - start,
-					rotate, const1, tipSize1, const2, tipSize2);
+					rotate, tipType1, tipSize1, tipType2, tipSize2);
 			}
 			catch (Exception exp) {
 				kcadelement.SetMessage("SetEllipseArc NG");
@@ -506,14 +506,14 @@ namespace WelsaVik
 				double height = extractdata.ToDouble(index++);
 				double wariai = extractdata.ToDouble(index++);
 				double realLen = extractdata.ToDouble(index++); // 改行有りの文字列のトータル長さ
-				double realHegiht = extractdata.ToDouble(index++);
+				double realHeight = extractdata.ToDouble(index++);
 				double weightcode = extractdata.ToDouble(index++);
 				double jushin = extractdata.ToDouble(index++);
 				double maintenance = extractdata.ToDouble(index++);
 
 				// A width of zero gives an infinite or NaN ratio, which then goes to
 				// getWidthFactor.
-				double ratio = realHegiht / width;
+				double ratio = realHeight / width;
 				double rpx, rpy;
 				// Half the text width, rotated by the text angle, gives the offset GetAlignment
 				// uses to move the insertion point to the aligned anchor.

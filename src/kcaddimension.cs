@@ -20,7 +20,7 @@ namespace WelsaVik
         private int DirectionEnd;                   //上側端部処理
         private int AidLineStart;                   //下側補助線区分
         private int AidLineEnd;                     //上側補助線区分
-        private LineType Dimpentyep;                //DIM線タイプ
+        private LineType Dimpentype;                //DIM線タイプ
         private int Dimthick;                       //DIM線太さ
 
         double leadtxtdeg;
@@ -34,7 +34,7 @@ namespace WelsaVik
         private ETIP ETiptype; 				        //DIM矢印エンド形状種類
         private ETIPSIZE ETipsize;			        //DIM矢印エンド形状サイズ
         private ETIP OutTiptype;                    //DIM矢印アウト形状種類
-        private ETIPSIZE OitTipsize;                //DIM矢印アウト形状サイズ
+        private ETIPSIZE OutTipsize;                //DIM矢印アウト形状サイズ
 
         private int ToleranceCount;					//公差文字列の数
         private int subId; 				            //赤DIMのSubId値
@@ -117,14 +117,14 @@ namespace WelsaVik
                 DirectionEnd = extractdata.ToInt(i++);                      //06:上矢印形状(数値:u_int,r_int)ETIP
                 AidLineStart = extractdata.ToInt(i++);                      //07:下寸法延長線区分(数値:u_int,r_int)
                 AidLineEnd = extractdata.ToInt(i++);                        //08:上寸法延長線区分(数値:u_int,r_int)
-                Dimpentyep = kcadelement.GetLineType(extractdata.ToInt(i++));	//09:線の種類(指定,dbidlinetype)
+                Dimpentype = kcadelement.GetLineType(extractdata.ToInt(i++));	//09:線の種類(指定,dbidlinetype)
                 Dimthick = extractdata.ToInt(i++);                          //10:線の太さ(0-31)(寸法)
                 STiptype = (ETIP)(extractdata.ToInt(i++));			        //11:矢印スタート形状種類(ETIP)
                 STipsize = (ETIPSIZE)(extractdata.ToInt(i++));		        //12:矢印スタート形状サイズ(ETIPSIZE)
                 ETiptype = (ETIP)(extractdata.ToInt(i++));			        //13:矢印エンド形状種類(ETIP)
                 ETipsize = (ETIPSIZE)(extractdata.ToInt(i++));		        //14:矢印エンド形状サイズ(ETIPSIZE)
                 OutTiptype = (ETIP)(extractdata.ToInt(i++));                //15:矢印アウト形状種類(ETIP)
-                OitTipsize = (ETIPSIZE)(extractdata.ToInt(i++));	        //16:矢印アウト形状サイズ(ETIPSIZE)
+                OutTipsize = (ETIPSIZE)(extractdata.ToInt(i++));	        //16:矢印アウト形状サイズ(ETIPSIZE)
                 DimGap = extractdata.ToDouble(i++);				            //17:DIM寸法線の補助線の空き（数値:u_real,r_real）
                 DimTxtUp = extractdata.ToDouble(i++);				        //18:DIM寸法線から文字までのユーザ指定値（数値:u_real,r_real）
                 DimOverchute = extractdata.ToDouble(i++);			        //19:DIM寸法線の補助線からはみ出し（数値:u_real,r_real）
@@ -172,12 +172,12 @@ namespace WelsaVik
             Line line = new Line(new Vector2(ln.sp.x, ln.sp.y), new Vector2(ln.ep.x, ln.ep.y));
             line.Color = Dimcolor;
             line.Layer = new Layer(Dimlayer);
-            line.LineType = Dimpentyep;
+            line.LineType = Dimpentype;
             dxf.AddEntity(line);
             if ((int)OutTiptype != (int)ETIP.ETIP_NON)
             {
                 kcadelement.SetupBase(Dimlayer, Dimcolor);
-                kcadelement.SetupTipLine(dxf, ln.sp, ln.ep, OutTiptype, OitTipsize);
+                kcadelement.SetupTipLine(dxf, ln.sp, ln.ep, OutTiptype, OutTipsize);
             }
 
             // The text-line segment starts where the first segment ended, so ln is reused in
@@ -191,7 +191,7 @@ namespace WelsaVik
             Line line2 = new Line(new Vector2(ln.sp.x, ln.sp.y), new Vector2(ln.ep.x, ln.ep.y));
             line2.Color = Dimcolor;
             line2.Layer = new Layer(Dimlayer);
-            line2.LineType = Dimpentyep;
+            line2.LineType = Dimpentype;
             dxf.AddEntity(line2);
             IsDimlead = true;
         }
@@ -450,7 +450,7 @@ namespace WelsaVik
             Line line1 = new Line(new Vector2(sp.x, sp.y), new Vector2(ep.x, ep.y));
             line1.Color = Dimcolor;
             line1.Layer = new Layer(Dimlayer);
-            line1.LineType = Dimpentyep;
+            line1.LineType = Dimpentype;
             dxf.AddEntity(line1);
             if ((int)spTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
             {
@@ -468,7 +468,7 @@ namespace WelsaVik
                 Line line2 = new Line(new Vector2(aidS1.x, aidS1.y), new Vector2(aidS2.x, aidS2.y));
                 line2.Color = Dimcolor;
                 line2.Layer = new Layer(Dimlayer);
-                line2.LineType = Dimpentyep;
+                line2.LineType = Dimpentype;
                 dxf.AddEntity(line2);
             }
             if (0 < AidLineEnd)
@@ -476,7 +476,7 @@ namespace WelsaVik
                 Line line3 = new Line(new Vector2(aidE1.x, aidE1.y), new Vector2(aidE2.x, aidE2.y));
                 line3.Color = Dimcolor;
                 line3.Layer = new Layer(Dimlayer);
-                line3.LineType = Dimpentyep;
+                line3.LineType = Dimpentype;
                 dxf.AddEntity(line3);
             }
             if (startAidLen != 0)
@@ -484,7 +484,7 @@ namespace WelsaVik
                 Line line4 = new Line(new Vector2(sx1, sy1), new Vector2(sx2, sy2));
                 line4.Color = Dimcolor;
                 line4.Layer = new Layer(Dimlayer);
-                line4.LineType = Dimpentyep;
+                line4.LineType = Dimpentype;
                 dxf.AddEntity(line4);
 
                 if ((int)OpTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
@@ -504,7 +504,7 @@ namespace WelsaVik
                 Line line5 = new Line(new Vector2(ex1, ey1), new Vector2(ex2, ey2));
                 line5.Color = Dimcolor;
                 line5.Layer = new Layer(Dimlayer);
-                line5.LineType = Dimpentyep;
+                line5.LineType = Dimpentype;
                 dxf.AddEntity(line5);
 
                 if ((int)OpEndTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
@@ -683,7 +683,7 @@ namespace WelsaVik
                 Line line1 = new Line(new Vector2(p1.x, p1.y), new Vector2(p2.x, p2.y));
                 line1.Color = Dimcolor;
                 line1.Layer = new Layer(Dimlayer);
-                line1.LineType = Dimpentyep;
+                line1.LineType = Dimpentype;
                 dxf.AddEntity(line1);
 
                 if ((int)startTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
@@ -702,7 +702,7 @@ namespace WelsaVik
                 Line line2 = new Line(new Vector2(p2.x, p2.y), new Vector2(wa.x, wa.y));
                 line2.Color = Dimcolor;
                 line2.Layer = new Layer(Dimlayer);
-                line2.LineType = Dimpentyep;
+                line2.LineType = Dimpentype;
                 dxf.AddEntity(line2);
             }
             if (subId == 32)
@@ -710,7 +710,7 @@ namespace WelsaVik
                 Line line3 = new Line(new Vector2(wa.x, wa.y), new Vector2(wa1.x, wa1.y));
                 line3.Color = Dimcolor;
                 line3.Layer = new Layer(Dimlayer);
-                line3.LineType = Dimpentyep;
+                line3.LineType = Dimpentype;
                 dxf.AddEntity(line3);
             }
 
@@ -719,7 +719,7 @@ namespace WelsaVik
                 Line line4 = new Line(new Vector2(sx1, sy1), new Vector2(sx2, sy2));
                 line4.Color = Dimcolor;
                 line4.Layer = new Layer(Dimlayer);
-                line4.LineType = Dimpentyep;
+                line4.LineType = Dimpentype;
                 dxf.AddEntity(line4);
 
                 if ((int)zeroTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
@@ -739,7 +739,7 @@ namespace WelsaVik
                 Line line5 = new Line(new Vector2(ex1, ey1), new Vector2(ex2, ey2));
                 line5.Color = Dimcolor;
                 line5.Layer = new Layer(Dimlayer);
-                line5.LineType = Dimpentyep;
+                line5.LineType = Dimpentype;
                 dxf.AddEntity(line5);
 
                 if ((int)zeroEndTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
@@ -918,7 +918,7 @@ namespace WelsaVik
             Arc arc1 = new Arc( pCenter, radius, angleS, angleS + angleSweep );
             arc1.Color = Dimcolor;
             arc1.Layer = new Layer( Dimlayer );
-            arc1.LineType = Dimpentyep;
+            arc1.LineType = Dimpentype;
             dxf.AddEntity( arc1 );
             if ( (int)spTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
             {
@@ -939,7 +939,7 @@ namespace WelsaVik
                 Line line2 = new Line( new Vector2( aidS1.x, aidS1.y ), new Vector2( aidS2.x, aidS2.y ) );
                 line2.Color = Dimcolor;
                 line2.Layer = new Layer( Dimlayer );
-                line2.LineType = Dimpentyep;
+                line2.LineType = Dimpentype;
                 dxf.AddEntity( line2 );
             }
             if ( 0 < AidLineEnd )
@@ -947,7 +947,7 @@ namespace WelsaVik
                 Line line3 = new Line( new Vector2( aidE1.x, aidE1.y ), new Vector2( aidE2.x, aidE2.y ) );
                 line3.Color = Dimcolor;
                 line3.Layer = new Layer( Dimlayer );
-                line3.LineType = Dimpentyep;
+                line3.LineType = Dimpentype;
                 dxf.AddEntity( line3 );
             }
 
@@ -956,7 +956,7 @@ namespace WelsaVik
                 Arc arc2 = new Arc( pCenter, radius, angleS - startAidAngle, angleS );
                 arc2.Color = Dimcolor;
                 arc2.Layer = new Layer( Dimlayer );
-                arc2.LineType = Dimpentyep;
+                arc2.LineType = Dimpentype;
                 dxf.AddEntity( arc2 );
                 if ( (int)zTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
                 {
@@ -970,7 +970,7 @@ namespace WelsaVik
                 Arc arc3 = new Arc( pCenter, radius, angleS + angleSweep, angleS + angleSweep + endAidAngle );
                 arc3.Color = Dimcolor;
                 arc3.Layer = new Layer( Dimlayer );
-                arc3.LineType = Dimpentyep;
+                arc3.LineType = Dimpentype;
                 dxf.AddEntity( arc3 );
                 if ( (int)zEndTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
                 {
@@ -1341,7 +1341,7 @@ namespace WelsaVik
             Line line1 = new Line( new Vector2( dimSp.x, dimSp.y ), new Vector2( dimEp.x, dimEp.y ) );
             line1.Color = Dimcolor;
             line1.Layer = new Layer( Dimlayer );
-            line1.LineType = Dimpentyep;
+            line1.LineType = Dimpentype;
             dxf.AddEntity( line1 );
             if ( (int)spTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
             {
@@ -1361,19 +1361,19 @@ namespace WelsaVik
                 Line line2 = new Line( new Vector2( aidS1.x, aidS1.y ), new Vector2( aidS2.x, aidS2.y ) );
                 line2.Color = Dimcolor;
                 line2.Layer = new Layer( Dimlayer );
-                line2.LineType = Dimpentyep;
+                line2.LineType = Dimpentype;
                 dxf.AddEntity( line2 );
                 if ( subId == 22 || subId == 24 )
                 {
                     Line line3 = new Line( new Vector2( aidS2.x, aidS2.y ), new Vector2( stepS1.x, stepS1.y ) );
                     line3.Color = Dimcolor;
                     line3.Layer = new Layer( Dimlayer );
-                    line3.LineType = Dimpentyep;
+                    line3.LineType = Dimpentype;
                     dxf.AddEntity( line3 );
                     Line line4 = new Line( new Vector2( stepS1.x, stepS1.y ), new Vector2( stepS2.x, stepS2.y ) );
                     line4.Color = Dimcolor;
                     line4.Layer = new Layer( Dimlayer );
-                    line4.LineType = Dimpentyep;
+                    line4.LineType = Dimpentype;
                     dxf.AddEntity( line4 );
                 }
             }
@@ -1382,19 +1382,19 @@ namespace WelsaVik
                 Line line5 = new Line( new Vector2( aidE1.x, aidE1.y ), new Vector2( aidE2.x, aidE2.y ) );
                 line5.Color = Dimcolor;
                 line5.Layer = new Layer( Dimlayer );
-                line5.LineType = Dimpentyep;
+                line5.LineType = Dimpentype;
                 dxf.AddEntity( line5 );
                 if ( subId == 23 || subId == 24 )
                 {
                     Line line6 = new Line( new Vector2( aidE2.x, aidE2.y ), new Vector2( stepE1.x, stepE1.y ) );
                     line6.Color = Dimcolor;
                     line6.Layer = new Layer( Dimlayer );
-                    line6.LineType = Dimpentyep;
+                    line6.LineType = Dimpentype;
                     dxf.AddEntity( line6 );
                     Line line7 = new Line( new Vector2( stepE1.x, stepE1.y ), new Vector2( stepE2.x, stepE2.y ) );
                     line7.Color = Dimcolor;
                     line7.Layer = new Layer( Dimlayer );
-                    line7.LineType = Dimpentyep;
+                    line7.LineType = Dimpentype;
                     dxf.AddEntity( line7 );
                 }
             }
