@@ -176,7 +176,7 @@ namespace WelsaVik
 		Size = string.Format("{0} {1}(mm)×{2:00}(mm)",Paper, PpWidth, PpHeight);
 		Scal = string.Format("{0}/{1}", denominator, numerator);
 		// A numerator of 0 gives an infinite or NaN scale rather than an exception.
-		ScalDbl = ((double)denominator/(double)numerator);
+		ScalDbl = ((double)denominator/numerator);
 		if(Paper == "A0")Zuwaku = EZUWAKU.EZUWAKU_A0;
 		else if(Paper == "A1")Zuwaku = EZUWAKU.EZUWAKU_A1;
 		else if(Paper == "A2")Zuwaku = EZUWAKU.EZUWAKU_A2;
@@ -320,21 +320,21 @@ namespace WelsaVik
 		{
 		switch(setclr)
 		{
-		case (char)'0':return  0;
-		case (char)'9':return  1;
-		case (char)';':return  2;
-		case (char)'=':return  3;
-		case (char)'8':return  4;
-		case (char)':':return  5;
-		case (char)'<':return  6;
-		case (char)'>':return  7;
-		case (char)'2':return  9;
-		case (char)'4':return 10;
-		case (char)'6':return 11;
-		case (char)'1':return 12;
-		case (char)'3':return 13;
-		case (char)'5':return 14;
-		case (char)'7':return 15;
+		case '0':return  0;
+		case '9':return  1;
+		case ';':return  2;
+		case '=':return  3;
+		case '8':return  4;
+		case ':':return  5;
+		case '<':return  6;
+		case '>':return  7;
+		case '2':return  9;
+		case '4':return 10;
+		case '6':return 11;
+		case '1':return 12;
+		case '3':return 13;
+		case '5':return 14;
+		case '7':return 15;
 		}
 		// Characters not in the table map to index 0. Index 8 is never produced.
 		return 0;

@@ -174,7 +174,7 @@ namespace WelsaVik
             line.Layer = new Layer(Dimlayer);
             line.LineType = Dimpentype;
             dxf.AddEntity(line);
-            if ((int)OutTiptype != (int)ETIP.ETIP_NON)
+            if (OutTiptype != ETIP.ETIP_NON)
             {
                 kcadelement.SetupBase(Dimlayer, Dimcolor);
                 kcadelement.SetupTipLine(dxf, ln.sp, ln.ep, OutTiptype, OutTipsize);
@@ -452,13 +452,13 @@ namespace WelsaVik
             line1.Layer = new Layer(Dimlayer);
             line1.LineType = Dimpentype;
             dxf.AddEntity(line1);
-            if ((int)spTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+            if (spTipType != ETIP.ETIP_NON)             //矢印使用区分
             {
                 kcadelement.SetupBase(Dimlayer, Dimcolor);
                 kcadelement.SetupTipLine(dxf, sp, ep, spTipType, spTipSize);
             }
 
-            if ((int)EpTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+            if (EpTipType != ETIP.ETIP_NON)             //矢印使用区分
             {
                 kcadelement.SetupBase(Dimlayer, Dimcolor);
                 kcadelement.SetupTipLine(dxf, ep, sp, EpTipType, ETipSize);
@@ -487,7 +487,7 @@ namespace WelsaVik
                 line4.LineType = Dimpentype;
                 dxf.AddEntity(line4);
 
-                if ((int)OpTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (OpTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     StPoint tp1;
                     tp1.x = sx1;
@@ -507,7 +507,7 @@ namespace WelsaVik
                 line5.LineType = Dimpentype;
                 dxf.AddEntity(line5);
 
-                if ((int)OpEndTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (OpEndTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     StPoint tp1;
                     tp1.x = ex1;
@@ -686,12 +686,12 @@ namespace WelsaVik
                 line1.LineType = Dimpentype;
                 dxf.AddEntity(line1);
 
-                if ((int)startTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (startTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     kcadelement.SetupBase(Dimlayer, Dimcolor);
                     kcadelement.SetupTipLine(dxf, p1, p2, startTipType, startTipSize);
                 }
-                if ((int)endTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (endTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     kcadelement.SetupBase(Dimlayer, Dimcolor);
                     kcadelement.SetupTipLine(dxf, p2, p1, endTipType, endTipSize);
@@ -722,7 +722,7 @@ namespace WelsaVik
                 line4.LineType = Dimpentype;
                 dxf.AddEntity(line4);
 
-                if ((int)zeroTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (zeroTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     StPoint wh1;
                     wh1.x = sx1;
@@ -742,7 +742,7 @@ namespace WelsaVik
                 line5.LineType = Dimpentype;
                 dxf.AddEntity(line5);
 
-                if ((int)zeroEndTipType != (int)ETIP.ETIP_NON)             //矢印使用区分
+                if (zeroEndTipType != ETIP.ETIP_NON)             //矢印使用区分
                 {
                     StPoint wh1;
                     wh1.x = ex1;
@@ -920,7 +920,7 @@ namespace WelsaVik
             arc1.Layer = new Layer( Dimlayer );
             arc1.LineType = Dimpentype;
             dxf.AddEntity( arc1 );
-            if ( (int)spTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+            if ( spTipType != ETIP.ETIP_NON )             //矢印使用区分
             {
                 // The tangent arrow direction is 90 degrees from the start angle, toward the
                 // sweep. Its sign follows the sweep direction.
@@ -928,7 +928,7 @@ namespace WelsaVik
                 kcadelement.SetupBase( Dimlayer, Dimcolor );
                 kcadelement.SetupTipArc( dxf, pc, radius, angleS, ka, spTipType, spTipSize );
             }
-            if ( (int)epTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+            if ( epTipType != ETIP.ETIP_NON )             //矢印使用区分
             {
                 double ka = angleS + angleSweep - 90.0 * kcadmath.GetSigned( angleSweep );
                 kcadelement.SetupBase( Dimlayer, Dimcolor );
@@ -958,7 +958,7 @@ namespace WelsaVik
                 arc2.Layer = new Layer( Dimlayer );
                 arc2.LineType = Dimpentype;
                 dxf.AddEntity( arc2 );
-                if ( (int)zTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+                if ( zTipType != ETIP.ETIP_NON )             //矢印使用区分
                 {
                     double ka = angleS - 90.0 * kcadmath.GetSigned( angleSweep );
                     kcadelement.SetupBase( Dimlayer, Dimcolor );
@@ -972,7 +972,7 @@ namespace WelsaVik
                 arc3.Layer = new Layer( Dimlayer );
                 arc3.LineType = Dimpentype;
                 dxf.AddEntity( arc3 );
-                if ( (int)zEndTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+                if ( zEndTipType != ETIP.ETIP_NON )             //矢印使用区分
                 {
                     double ka = angleS + angleSweep + 90.0 * kcadmath.GetSigned( angleSweep );
                     kcadelement.SetupBase( Dimlayer, Dimcolor );
@@ -1343,13 +1343,13 @@ namespace WelsaVik
             line1.Layer = new Layer( Dimlayer );
             line1.LineType = Dimpentype;
             dxf.AddEntity( line1 );
-            if ( (int)spTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+            if ( spTipType != ETIP.ETIP_NON )             //矢印使用区分
             {
                 kcadelement.SetupBase( Dimlayer, Dimcolor );
                 kcadelement.SetupTipLine( dxf, dimSp, dimEp, spTipType, spTipSize );
             }
 
-            if ( (int)epTipType != (int)ETIP.ETIP_NON )             //矢印使用区分
+            if ( epTipType != ETIP.ETIP_NON )             //矢印使用区分
             {
                 kcadelement.SetupBase( Dimlayer, Dimcolor );
                 kcadelement.SetupTipLine( dxf, dimEp, dimSp, epTipType, epTipSize );

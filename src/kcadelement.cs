@@ -451,11 +451,11 @@ public static class kcadelement
 		tx2 = (x * cos1) - (per * y * sin1);
 		ty2 = (x * sin1) + (per * y * cos1);
 
-		sp.x = p.x + (double)tx1;
-		sp.y = p.y + (double)ty1;
+		sp.x = p.x + tx1;
+		sp.y = p.y + ty1;
 
-		ep.x = p.x + (double)tx2;
-		ep.y = p.y + (double)ty2;
+		ep.x = p.x + tx2;
+		ep.y = p.y + ty2;
 		if(startType == ETIP.ETIP_ARROW){
 			maketipArrow( dxf,sp, dspdeg , startSize);
 		}

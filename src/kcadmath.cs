@@ -68,8 +68,8 @@ namespace WelsaVik
             // Rounding can push the ratio just outside [-1, 1], where Math.Acos returns NaN, so it
             // is clamped first.
             cos = xd / len;
-            if (cos < (double)-1.0) { cos = (double)-1.0; };
-            if (cos > (double)1.0) { cos = (double)1.0; };
+            if (cos < -1.0) { cos = -1.0; }
+            if (cos > 1.0) { cos = 1.0; }
             acos = Math.Acos(cos);
             // Acos alone only gives 0..π; the sign of the Y difference picks the lower half, so
             // the result runs 0..2π. Example: (0,0) to (0,-1) gives acos π/2, then 2π - π/2 =
@@ -77,7 +77,7 @@ namespace WelsaVik
             cos = yd / len;
             if (cos < 0)
             {
-                return (((double)(Math.PI * 2)) - acos);
+                return (Math.PI * 2 - acos);
             }
             else
             {
@@ -107,11 +107,11 @@ namespace WelsaVik
             t = -(L1sp.x) * (L2sp.y) + (L2sp.x) * (L1sp.y);
             if (t == 0)
             {
-                Isp.x = 0.0F;
-                Isp.y = 0.0F;
+                Isp.x = 0.0;
+                Isp.y = 0.0;
                 return 0;
             }
-            a = 1.0F / t;
+            a = 1.0 / t;
 
             s1 = L2.sp.x - L1.sp.x;
             s2 = L2.sp.y - L1.sp.y;
@@ -122,8 +122,8 @@ namespace WelsaVik
             s1 = (-(L1sp.y) * s1 + L1sp.x * s2) * a;
 
             ret = 1;
-            if ((t >= 0.0F) & (t <= 1.0F)) { ret = 2; }
-            if ((s1 >= 0.0F) & (s1 <= 1.0F)) { ret += 10; }
+            if ((t >= 0.0) & (t <= 1.0)) { ret = 2; }
+            if ((s1 >= 0.0) & (s1 <= 1.0)) { ret += 10; }
             // The point is built from L1 and t, so it is set even when it lies beyond either
             // segment.
             Isp.x = L1.sp.x + t * L1sp.x;
@@ -316,9 +316,9 @@ namespace WelsaVik
         /// <param name="r">戻り値</param>
         public static Boolean MakeArc3point(StPoint pt1, StPoint pt2, StPoint pt3, out StPoint cp, out double r)
         {
-            r = (double)0.0;
-            cp.x = (double)0.0;
-            cp.y = (double)0.0;
+            r = 0.0;
+            cp.x = 0.0;
+            cp.y = 0.0;
             StPoint ii;
             StMathLine l1 = new StMathLine();
             StMathLine l2 = new StMathLine();
@@ -330,8 +330,8 @@ namespace WelsaVik
             l2.ep = pt3;
             // Each chord from pt1 is turned 90 degrees about its far end, giving a line
             // perpendicular to that chord.
-            RotatDegXY(l1.ep, l1.sp, (double)90.0, out l1.sp);
-            RotatDegXY(l2.ep, l2.sp, (double)90.0, out l2.sp);
+            RotatDegXY(l1.ep, l1.sp, 90.0, out l1.sp);
+            RotatDegXY(l2.ep, l2.sp, 90.0, out l2.sp);
             // Returns false when the three points give parallel lines, for example when they are
             // collinear.
             if (LineLineIntersection(l1, l2, out ii) == 0)
@@ -339,8 +339,8 @@ namespace WelsaVik
                 return false;
             }
             // The centre is taken as the midpoint between pt1 and the intersection.
-            cp.x = pt1.x + (ii.x - pt1.x) * 0.5F;
-            cp.y = pt1.y + (ii.y - pt1.y) * 0.5F;
+            cp.x = pt1.x + (ii.x - pt1.x) * 0.5;
+            cp.y = pt1.y + (ii.y - pt1.y) * 0.5;
             r = LineLength(pt1, cp);
             return true;
         }
@@ -360,7 +360,7 @@ namespace WelsaVik
         public static double GetSigned(double data)
         {
             if (data > 0.0) { return 1.0; }
-            if (data < 0.0) { return (double)-1.0; }
+            if (data < 0.0) { return -1.0; }
             return 0.0;
         }
 
@@ -376,8 +376,8 @@ namespace WelsaVik
             double ret;
             double dd;
 
-            sp.x = 0.0f;
-            sp.y = 0.0f;
+            sp.x = 0.0;
+            sp.y = 0.0;
 
             dd = yr / xr;
             // A unit vector is used because only the direction matters.
