@@ -118,10 +118,7 @@ namespace WelsaVik
 				HasImage = MakeImage16();
 			}
 		}
-		if (Versionflg == false)
-			return false;
-		else
-			return true;
+		return Versionflg;
 		}
 		catch(Exception)
 		{
@@ -149,10 +146,7 @@ namespace WelsaVik
 		}
 		private string MakeDateCymetia(stDate setDate)
 		{
-			string temp;
-			int year = setDate.year, month = setDate.month, day = setDate.day, hour = setDate.hour, minute = setDate.minute;
-			temp = string.Format("{0:0000}年{1:00}月{2:00}日 {3:00}時{4:00}分", year, month, day, hour, minute);
-			return temp;
+			return string.Format("{0:0000}年{1:00}月{2:00}日 {3:00}時{4:00}分", setDate.year, setDate.month, setDate.day, setDate.hour, setDate.minute);
 		}
 /****************　図面の枠の作成用データ取得　************/
 		private void MakeZumen()
@@ -341,8 +335,7 @@ namespace WelsaVik
 		}
 		private string MakeStrElms()
 		{
-			string ret = string.Format("{0}", Elms);
-			return ret;
+			return string.Format("{0}", Elms);
 		}
 		private string MakeStrFileType()
 		{

@@ -585,7 +585,7 @@ namespace WelsaVik
 			try {
 				// Status 4 marks a closed shape, and only then is the first vertex appended again
 				// to close the curve.
-				firstAddFlag = extractdata.ToInt(index++) == 4 ? true : false;
+				firstAddFlag = extractdata.ToInt(index++) == 4;
 
 				Double bully = extractdata.ToDouble(index++);
 				Double touterr = extractdata.ToDouble(index++);

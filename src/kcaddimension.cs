@@ -1086,8 +1086,7 @@ namespace WelsaVik
         //---------------------------------------------------------------------------
         public void SetupDimstr(ref StPoint setPoint, double strh, double strup, ETXTPT_TYPE strPtype, ref double strdeg)
         {
-            double dimupy = 0.0;
-            dimupy = strup;
+            double dimupy = strup;
             double height = strh;
             double radC;
             // Normalises the angle into one turn before the flip test, so 450 becomes 90 and -30
@@ -1525,8 +1524,7 @@ namespace WelsaVik
         //---------------------------------------------------------------------------
         public void SetupDimstr2(ref StPoint setPoint, double mojilen, double strup, ETXTPT_TYPE strPtype, ref double strdeg)
         {
-            double dimupy = 0.0;
-            dimupy = strup;
+            double dimupy = strup;
 
             // radC is taken from the angle before normalisation and flipping. The offset therefore
             // follows the original direction, while the caller still receives the flipped strdeg.

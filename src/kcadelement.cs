@@ -554,13 +554,10 @@ public static class kcadelement
 	public static bool makeAutoCADEndDeg(double ksdeg,double kedeg,out double asdeg,out double aedeg)
 	{
 		bool exchange = false;
-		double angle1 = ksdeg;
 		// The end angle is start plus sweep. A negative sweep makes it smaller than the start, and
 		// the two are swapped so that the arc runs counter-clockwise.
-		double angle2 = ksdeg + kedeg;
-
-		asdeg = angle1;
-		aedeg = angle2;
+		asdeg = ksdeg;
+		aedeg = ksdeg + kedeg;
 
 		if (aedeg < ksdeg) {
 			double temp = aedeg;

@@ -26,12 +26,10 @@ namespace WelsaVik
         public static double LineLength(StPoint sp, StPoint ep)
         {
             double xd, yd;
-            double ret;
 
-            xd = ep.x - sp.x; ;
+            xd = ep.x - sp.x;
             yd = ep.y - sp.y;
-            ret = Math.Sqrt((xd * xd) + (yd * yd));
-            return ret;
+            return Math.Sqrt((xd * xd) + (yd * yd));
         }
 
         /// <summary>
@@ -42,11 +40,7 @@ namespace WelsaVik
         /// <param name="ep">終点座標</param>
         public static double LineDeg(StPoint sp, StPoint ep)
         {
-            double ret, rad;
-
-            rad = LineRad(sp, ep);
-            ret = rad / Math.PI * 180;
-            return ret;
+            return LineRad(sp, ep) / Math.PI * 180;
         }
 
         /// <summary>
@@ -253,20 +247,14 @@ namespace WelsaVik
             // Both points lie on the circle around cp. The end angle is sdeg + mdeg, so a negative
             // mdeg goes clockwise. The method always returns 0.
             double deg;
-            StPoint et;
 
-            deg = ((sdeg) / 180) * Math.PI;
-            et.x = r * Math.Cos(deg) + cp.x;
-            et.y = r * Math.Sin(deg) + cp.y;
-            sp.x = et.x;
-            sp.y = et.y;
+            deg = (sdeg / 180) * Math.PI;
+            sp.x = r * Math.Cos(deg) + cp.x;
+            sp.y = r * Math.Sin(deg) + cp.y;
 
-
-            deg = ((sdeg + (mdeg)) / 180) * Math.PI;
-            et.x = r * Math.Cos(deg) + cp.x;
-            et.y = r * Math.Sin(deg) + cp.y;
-            ep.x = et.x;
-            ep.y = et.y;
+            deg = ((sdeg + mdeg) / 180) * Math.PI;
+            ep.x = r * Math.Cos(deg) + cp.x;
+            ep.y = r * Math.Sin(deg) + cp.y;
             return 0;
         }
 
@@ -373,18 +361,14 @@ namespace WelsaVik
         {
             StPoint sp;
             StPoint et;
-            double ret;
-            double dd;
 
             sp.x = 0.0;
             sp.y = 0.0;
 
-            dd = yr / xr;
             // A unit vector is used because only the direction matters.
             et = LenDegXY(1.0, deg);
-            et.y = dd * et.y;
-            ret = LineDeg(sp, et);
-            return ret;
+            et.y = yr / xr * et.y;
+            return LineDeg(sp, et);
         }
     }
 }
