@@ -181,11 +181,11 @@ namespace WelsaVik
 		{
 			try {
 				int pat = extractdata.ToInt(0);
-				kcadelement.Tipdata[1, pat].l = extractdata.ToDouble(1);
-				kcadelement.Tipdata[1, pat].deg = extractdata.ToDouble(2);
-				kcadelement.Tipdata[2, pat].r = extractdata.ToDouble(3);
-				kcadelement.Tipdata[3, pat].l = extractdata.ToDouble(4);
-				kcadelement.Tipdata[3, pat].deg = extractdata.ToDouble(5);
+				kcadelement.Tipdata[(int)ETIP.ETIP_ARROW, pat].l = extractdata.ToDouble(1);
+				kcadelement.Tipdata[(int)ETIP.ETIP_ARROW, pat].deg = extractdata.ToDouble(2);
+				kcadelement.Tipdata[(int)ETIP.ETIP_POINT, pat].r = extractdata.ToDouble(3);
+				kcadelement.Tipdata[(int)ETIP.ETIP_SLASH, pat].l = extractdata.ToDouble(4);
+				kcadelement.Tipdata[(int)ETIP.ETIP_SLASH, pat].deg = extractdata.ToDouble(5);
 				Tipsetcount++;
 			}
 			catch (Exception exp) {

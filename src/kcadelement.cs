@@ -15,11 +15,11 @@ public static class kcadelement
 	public static double LenTotal, PxLeftCnt, PxRightCnt;	//文字の長さ、センタリングで使用
 	public static double PxCenter, PyCenter, TxtHeight;	//文字位置の量は文字の左下からの相対値を記録する　原点はここにおく
 	/// <summary>
-	/// Only rows 1 to 3 are used: 1 holds arrow length and half-angle, 2 holds dot radius, 3 holds
-	/// slash length and tilt. The second index is the ETIPSIZE value, and column 4 of each row is
-	/// left at zero.
+	/// The first index is the ETIP value: ETIP_ARROW holds arrow length and half-angle, ETIP_POINT
+	/// holds dot radius, ETIP_SLASH holds slash length and tilt. The second index is the ETIPSIZE
+	/// value, and column 4 of each row is left at zero.
 	/// </summary>
-	public static StTipdata[,] Tipdata = new StTipdata[4, 5];
+	public static StTipdata[,] Tipdata = new StTipdata[(int)ETIP.ETIP_MAX, (int)ETIPSIZE.ETIPSIZE_MAX];
 	/// <summary>
 	/// Colour used by every marker method. SetupBase sets it, and it must be called before any
 	/// SetupTip* call.
@@ -38,18 +38,18 @@ public static class kcadelement
 
 	// An arrow of size 0 has 3.0-long sides at ±15 degrees from the line direction, so its tip
 	// opens 30 degrees.
-	Tipdata[1, 0].l = 3.0;Tipdata[1, 0].deg = 15;
-	Tipdata[1, 1].l = 2.5;Tipdata[1, 1].deg = 15;
-	Tipdata[1, 2].l = 2.0;Tipdata[1, 2].deg = 15;
-	Tipdata[1, 3].l = 1.5;Tipdata[1, 3].deg = 15;
-	Tipdata[2, 0].r = 1.0;
-	Tipdata[2, 1].r = 0.75;
-	Tipdata[2, 2].r = 0.5;
-	Tipdata[2, 3].r = 0.25;
-	Tipdata[3, 0].l = 3.0;Tipdata[3, 0].deg = 45;
-	Tipdata[3, 1].l = 2.5;Tipdata[3, 1].deg = 45;
-	Tipdata[3, 2].l = 2.0;Tipdata[3, 2].deg = 45;
-	Tipdata[3, 3].l = 1.5;Tipdata[3, 3].deg = 45;
+	Tipdata[(int)ETIP.ETIP_ARROW, 0].l = 3.0;Tipdata[(int)ETIP.ETIP_ARROW, 0].deg = 15;
+	Tipdata[(int)ETIP.ETIP_ARROW, 1].l = 2.5;Tipdata[(int)ETIP.ETIP_ARROW, 1].deg = 15;
+	Tipdata[(int)ETIP.ETIP_ARROW, 2].l = 2.0;Tipdata[(int)ETIP.ETIP_ARROW, 2].deg = 15;
+	Tipdata[(int)ETIP.ETIP_ARROW, 3].l = 1.5;Tipdata[(int)ETIP.ETIP_ARROW, 3].deg = 15;
+	Tipdata[(int)ETIP.ETIP_POINT, 0].r = 1.0;
+	Tipdata[(int)ETIP.ETIP_POINT, 1].r = 0.75;
+	Tipdata[(int)ETIP.ETIP_POINT, 2].r = 0.5;
+	Tipdata[(int)ETIP.ETIP_POINT, 3].r = 0.25;
+	Tipdata[(int)ETIP.ETIP_SLASH, 0].l = 3.0;Tipdata[(int)ETIP.ETIP_SLASH, 0].deg = 45;
+	Tipdata[(int)ETIP.ETIP_SLASH, 1].l = 2.5;Tipdata[(int)ETIP.ETIP_SLASH, 1].deg = 45;
+	Tipdata[(int)ETIP.ETIP_SLASH, 2].l = 2.0;Tipdata[(int)ETIP.ETIP_SLASH, 2].deg = 45;
+	Tipdata[(int)ETIP.ETIP_SLASH, 3].l = 1.5;Tipdata[(int)ETIP.ETIP_SLASH, 3].deg = 45;
 	// Resets the message log so that messages from one drawing do not carry over to the next one
 	// read.
 	message = null;
@@ -480,8 +480,8 @@ public static class kcadelement
 	{
 		double l;double deg;
 		double tip = (setDeg / 180.0) * System.Math.PI;
-		l = Tipdata[1, (int)size].l;
-		deg = Tipdata[1, (int)size].deg;
+		l = Tipdata[(int)ETIP.ETIP_ARROW, (int)size].l;
+		deg = Tipdata[(int)ETIP.ETIP_ARROW, (int)size].deg;
 		StPoint pos;
 		deg = (deg / 180.0) * System.Math.PI;
 		//右下の線
@@ -509,7 +509,7 @@ public static class kcadelement
 	public static void maketipPoint(Dxf dxf,StPoint p, ETIPSIZE size)		//ｘの点の矢印を作る
 	{
 		double r;
-		r = Tipdata[2, (int)size].r;
+		r = Tipdata[(int)ETIP.ETIP_POINT, (int)size].r;
 		Vector3 center = new Vector3(p.x, p.y, 0);
 		netDxf.Entities.Circle dxfcircle = new netDxf.Entities.Circle(center, r);
 		dxfcircle.Color = color;
@@ -530,8 +530,8 @@ public static class kcadelement
 	{
 		double l;double deg;
 		double tip = (setdeg / 180.0) * System.Math.PI;
-		l = Tipdata[3, (int)size].l;
-		deg = Tipdata[3, (int)size].deg;
+		l = Tipdata[(int)ETIP.ETIP_SLASH, (int)size].l;
+		deg = Tipdata[(int)ETIP.ETIP_SLASH, (int)size].deg;
 
 		StPoint here,there;
 		deg = (deg / 180.0) * System.Math.PI;
