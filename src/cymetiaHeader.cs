@@ -1,12 +1,6 @@
 using System;
-using System.Windows.Forms;
 using System.IO;
-using netDxf;
-using netDxf.Entities;
-using netDxf.Tables;
-using netDxf.Objects;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace WelsaVik
 {
@@ -122,8 +116,8 @@ namespace WelsaVik
 		}
 		catch(Exception)
 		{
-			// Any parse error, including rethrown ones from the Make* helpers, fails the whole
-			// header read.
+			// Any parse error, including those from the Make* helpers, fails the whole header
+			// read.
 			return false;
 		}
 		}
@@ -131,18 +125,11 @@ namespace WelsaVik
 		private void MakeDate(ref stDate setDate)
 		{
 		int Cnt = 0;
-		try
-		{
 		setDate.year = extractdata.ToInt(Cnt++);
 		setDate.month = extractdata.ToInt(Cnt++);
 		setDate.day = extractdata.ToInt( Cnt++);
 		setDate.hour = extractdata.ToInt(Cnt++);
 		setDate.minute = extractdata.ToInt(Cnt++);
-		}
-		catch(Exception e)
-		{
-			throw e;
-		}
 		}
 		private string MakeDateCymetia(stDate setDate)
 		{
@@ -152,8 +139,6 @@ namespace WelsaVik
 		private void MakeZumen()
 		{
 		int Cnt = 0;
-		try
-		{
 		Paper = extractdata.ToString(Cnt++);
 		PpWidth = extractdata.ToDouble(Cnt++);
 		PpHeight = extractdata.ToDouble(Cnt++);
@@ -162,11 +147,6 @@ namespace WelsaVik
 
 		OriginX = extractdata.ToDouble(Cnt++);
 		OriginY = extractdata.ToDouble(Cnt++);
-		}
-		catch(Exception e)
-		{
-			throw e;
-		}
 		Size = string.Format("{0} {1}(mm)×{2:00}(mm)",Paper, PpWidth, PpHeight);
 		Scal = string.Format("{0}/{1}", denominator, numerator);
 		// A numerator of 0 gives an infinite or NaN scale rather than an exception.
@@ -184,20 +164,12 @@ namespace WelsaVik
 		private void MakeNote()
 		{
 		int Cnt = 0;
-		try
-		{
-			// The note index is taken from the file. An index outside 0 to 19 throws, and Read
-			// then fails. The second field is skipped.
-			int itemno = extractdata.ToInt(Cnt++);
-			Cnt++;
-			Itemtitles[itemno] = extractdata.ToString(Cnt++);
-			Items[itemno] =extractdata.ToString(Cnt++);
-		}
-
-		catch(Exception e)
-		{
-			throw e;
-		}
+		// The note index is taken from the file. An index outside 0 to 19 throws, and Read
+		// then fails. The second field is skipped.
+		int itemno = extractdata.ToInt(Cnt++);
+		Cnt++;
+		Itemtitles[itemno] = extractdata.ToString(Cnt++);
+		Items[itemno] =extractdata.ToString(Cnt++);
 		return ;
 		}
 /****************　イメージデータからビットマップ生成　********************************///16色用

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using netDxf.Entities;
 using netDxf.Tables;
 using netDxf;
-using System.Windows.Forms;
-using System.Drawing;
-using WelsaVik;
 
 namespace WelsaVik
 {

@@ -4,7 +4,6 @@ using System.Text;
 using netDxf;
 using netDxf.Tables;
 using netDxf.Entities;
-using System.Windows.Forms;
 
 namespace WelsaVik
 {

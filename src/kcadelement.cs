@@ -1,12 +1,9 @@
 using System;
-using System.Windows.Forms;
-using System.Text;
 using netDxf;
 using netDxf.Entities;
 using netDxf.Tables;
 using netDxf.Objects;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 
 namespace WelsaVik
 {
