@@ -185,7 +185,7 @@ namespace WelsaVik
 				kcadelement.Tipdata[(int)ETIP.ETIP_SLASH, pat].deg = extractdata.ToDouble(5);
 				Tipsetcount++;
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("Tips NG：" + extractdata.ToString(0));
 			}
 		}
@@ -257,7 +257,7 @@ namespace WelsaVik
 					kcadelement.SetupTipLine(dxf, ed, st, tipType2, tipSize2);
 				}
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				// Any failed read drops the whole line, including its arrowheads, and only a
 				// message is left.
 				kcadelement.SetMessage("SetLine NG");
@@ -290,7 +290,7 @@ namespace WelsaVik
 				circle.LineType = lineType;
 				dxf.AddEntity(circle);
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetCircle NG");
 			}
 
@@ -354,7 +354,7 @@ namespace WelsaVik
 					kcadelement.SetupTipArc(dxf, c, r, st + kakudo, rad, tipType2, tipSize2);
 				}
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetArc NG");
 			}
 		}
@@ -380,7 +380,7 @@ namespace WelsaVik
 				dxf.AddEntity(dptp);
 
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetPoint NG");
 			}
 		}
@@ -412,7 +412,7 @@ namespace WelsaVik
 
 				dxf.AddEntity(ellipse);
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetEllipse NG");
 			}
 		}
@@ -475,7 +475,7 @@ namespace WelsaVik
 				kcadelement.SetupTipEllipseArc(dxf, p, width, height, start, end - start,
 					rotate, tipType1, tipSize1, tipType2, tipSize2);
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetEllipseArc NG");
 			}
 
@@ -536,7 +536,7 @@ namespace WelsaVik
 				}
 				dxf.AddEntity(dtxt);
 			}
-			catch (Exception exp) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetText NG");
 			}
 
@@ -559,7 +559,7 @@ namespace WelsaVik
 				SplineVertex vertex = new SplineVertex(new Vector3(x, y, vertexes.Count + 1), 1);
 				vertexes.Add(vertex);
 			}
-			catch (Exception ex) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetSpset NG");
 			}
 
@@ -619,7 +619,7 @@ namespace WelsaVik
 
 				dxf.AddEntity(sp);
 			}
-			catch (Exception ex) {
+			catch (Exception) {
 				kcadelement.SetMessage("SetSpline NG");
 			}
 			finally {

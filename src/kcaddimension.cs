@@ -96,7 +96,7 @@ namespace WelsaVik
                 ++i;
                 DimGrpdeg = extractdata.ToDouble(i++);   //47:DIM2グループ角度(数値:u_real,r_real)
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 kcadelement.SetMessage("SetDimgrp NG");
             }
@@ -128,7 +128,7 @@ namespace WelsaVik
                 DimTxtUp = extractdata.ToDouble(i++);				        //18:DIM寸法線から文字までのユーザ指定値（数値:u_real,r_real）
                 DimOverchute = extractdata.ToDouble(i++);			        //19:DIM寸法線の補助線からはみ出し（数値:u_real,r_real）
             }
-            catch(Exception e)
+            catch (Exception)
             {
                 kcadelement.SetMessage("SetDimcomm NG");
             } 
@@ -154,7 +154,7 @@ namespace WelsaVik
                 leadtxtdeg = extractdata.ToDouble(i++);		//DIM寸法引出線文字角度(数値:u_real,r_real)
                 LeadTxtLen = extractdata.ToDouble(i++);		//DIM寸法引出線文字長さ(数値:u_real,r_real)
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 kcadelement.SetMessage("SetDimlead NG");
             }
@@ -247,7 +247,7 @@ namespace WelsaVik
                     kcadelement.SetMessage("SetDimstr 18番目未解析データに値が入っています。:" + obldeg2.ToString());
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 kcadelement.SetMessage("SetDimstr NG");
             }
@@ -1025,7 +1025,7 @@ namespace WelsaVik
                     kcadelement.SetMessage("SetString 14番目未解析データに値が入っています。:" + obldeg2.ToString());
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 kcadelement.SetMessage("SetString NG");
             }
