@@ -1419,13 +1419,13 @@ namespace WelsaVik
             int len = workstr.Length;
 
             double mojilen = 0.0;		// 文字列長
-            double ct = 0.0;		// 算出点のＸ座標(左)
-            double end = 0.0;		// 算出点のＸ座標(中)
-            double ue = 0.0;		// 算出点のＸ座標(右)
+            double leftX = 0.0;		// 算出点のＸ座標(左)
+            double centerX = 0.0;		// 算出点のＸ座標(中)
+            double rightX = 0.0;		// 算出点のＸ座標(右)
 
-            double cty = 0.0;		// 算出点のＹ座標(下)
-            double endy = 0.0;		// 算出点のＹ座標(中)
-            double uey = 0.0;		// 算出点のＹ座標(上)
+            double bottomY = 0.0;		// 算出点のＹ座標(下)
+            double middleY = 0.0;		// 算出点のＹ座標(中)
+            double topY = 0.0;		// 算出点のＹ座標(上)
 
             double ctx = 0.0;		// 左文字センター用算出Ｘ座標
             double rtx = 0.0;		// 右文字センター用算出Ｘ座標
@@ -1434,12 +1434,12 @@ namespace WelsaVik
             mojilen = kcadelement.getStrLen(Dimtxt, Dimtxtwidth, Dimtxtheight, Dimtxtspace, Dimtxtratio);
 
             //文字列長からそれぞれの算出点座標を求める
-            ct = 0;
-            end = mojilen / 2;
-            ue = mojilen;
-            cty = 0;
-            endy = Dimtxtheight / 2;
-            uey = Dimtxtheight;
+            leftX = 0;
+            centerX = mojilen / 2;
+            rightX = mojilen;
+            bottomY = 0;
+            middleY = Dimtxtheight / 2;
+            topY = Dimtxtheight;
             // Left and right character-centre positions are half a scaled character width in from
             // each end of the string.
             ctx = Dimtxtwidth * Dimtxtratio / 2;
@@ -1448,74 +1448,74 @@ namespace WelsaVik
             switch ( txtpeg )
             {
                 case ETXTPT_TYPE.ETXTPT_DNL:
-                    tpt.x = ct;
-                    tpt.y = cty;
+                    tpt.x = leftX;
+                    tpt.y = bottomY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_DNCNT:
-                    tpt.x = end;
-                    tpt.y = cty;
+                    tpt.x = centerX;
+                    tpt.y = bottomY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_DNR:
-                    tpt.x = ue;
-                    tpt.y = cty;
+                    tpt.x = rightX;
+                    tpt.y = bottomY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_CNTL:
-                    tpt.x = ct;
-                    tpt.y = endy;
+                    tpt.x = leftX;
+                    tpt.y = middleY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_CNT:
-                    tpt.x = end;
-                    tpt.y = endy;
+                    tpt.x = centerX;
+                    tpt.y = middleY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_CNTR:
-                    tpt.x = ue;
-                    tpt.y = endy;
+                    tpt.x = rightX;
+                    tpt.y = middleY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_UPL:
-                    tpt.x = ct;
-                    tpt.y = uey;
+                    tpt.x = leftX;
+                    tpt.y = topY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_UPCNT:
-                    tpt.x = end;
-                    tpt.y = uey;
+                    tpt.x = centerX;
+                    tpt.y = topY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_UPR:
-                    tpt.x = ue;
-                    tpt.y = uey;
+                    tpt.x = rightX;
+                    tpt.y = topY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_LTXTCNTDN:
                     tpt.x = ctx;
-                    tpt.y = cty;
+                    tpt.y = bottomY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_RTXTCNTDN:
                     tpt.x = rtx;
-                    tpt.y = cty;
+                    tpt.y = bottomY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_LTXTCNT:
                     tpt.x = ctx;
-                    tpt.y = endy;
+                    tpt.y = middleY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_RTXTCNT:
                     tpt.x = rtx;
-                    tpt.y = endy;
+                    tpt.y = middleY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_LTXTCNTUP:
                     tpt.x = ctx;
-                    tpt.y = uey;
+                    tpt.y = topY;
                     break;
                 case ETXTPT_TYPE.ETXTPT_RTXTCNTUP:
                     tpt.x = rtx;
-                    tpt.y = uey;
+                    tpt.y = topY;
                     break;
                 default:
-                    tpt.x = ct;			// とりあえず左下
-                    tpt.y = cty;
+                    tpt.x = leftX;			// とりあえず左下
+                    tpt.y = bottomY;
                     break;
             }
             // Returns the offset from the peg point to the right end of the string at mid height.
             // The tolerance text is attached there.
             Pt.x = mojilen - tpt.x;
-            Pt.y = endy - tpt.y;
+            Pt.y = middleY - tpt.y;
         }
 
         //---------------------------------------------------------------------------
