@@ -267,12 +267,12 @@ namespace WelsaVik
         {
             int i = 0;
             ETIP spTipType = ETIP.ETIP_NON;             //開始指示
-            ETIP EpTipType;				                //終了指示
+            ETIP epTipType;				                //終了指示
             ETIP OpTipType;				                //アウト指示
             ETIP OpEndTipType;				            //終了側アウト指示
             ETIPSIZE spTipSize = ETIPSIZE.ETIPSIZE_NON;
-            EpTipType = ETIP.ETIP_NON;
-            ETIPSIZE ETipSize = ETIPSIZE.ETIPSIZE_NON;
+            epTipType = ETIP.ETIP_NON;
+            ETIPSIZE epTipSize = ETIPSIZE.ETIPSIZE_NON;
             OpTipType = ETIP.ETIP_NON;
             ETIPSIZE OTipSize = ETIPSIZE.ETIPSIZE_NON;
             OpEndTipType = ETIP.ETIP_NON;
@@ -320,8 +320,8 @@ namespace WelsaVik
             }
             if (DirectionEnd == (int)ETIP.ETIP_UD)
             {
-                EpTipType = ETiptype;
-                ETipSize = ETipsize;
+                epTipType = ETiptype;
+                epTipSize = ETipsize;
             }
             else if (DirectionEnd == (int)ETIP.ETIP_U)
             {
@@ -368,8 +368,8 @@ namespace WelsaVik
                         ep.y = p3.y;
                         // These subtypes never draw an arrow at the end point, whatever
                         // DirectionEnd says.
-                        EpTipType = ETIP.ETIP_NON;
-                        ETipSize = ETIPSIZE.ETIPSIZE_1;
+                        epTipType = ETIP.ETIP_NON;
+                        epTipSize = ETIPSIZE.ETIPSIZE_1;
                         break;
                     }
                 default:
@@ -457,10 +457,10 @@ namespace WelsaVik
                 kcadelement.SetupTipLine(dxf, sp, ep, spTipType, spTipSize);
             }
 
-            if (EpTipType != ETIP.ETIP_NON)             //矢印使用区分
+            if (epTipType != ETIP.ETIP_NON)             //矢印使用区分
             {
                 kcadelement.SetupBase(Dimlayer, Dimcolor);
-                kcadelement.SetupTipLine(dxf, ep, sp, EpTipType, ETipSize);
+                kcadelement.SetupTipLine(dxf, ep, sp, epTipType, epTipSize);
             }
             if (0 < AidLineStart)
             {

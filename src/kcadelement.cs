@@ -111,13 +111,13 @@ public static class kcadelement
 	/// <summary>
 	/// k-cadの文字の移動方法　文字を表示後　0度に戻す場合はcaseを追加しなければならない
 	/// </summary>
-	public static TextAlignment GetAlignment(int kcl,double px,double py,double rpx,double rpy,out double ppx,out double ppy)
+	public static TextAlignment GetAlignment(int kpeg,double px,double py,double rpx,double rpy,out double ppx,out double ppy)
 	{
 		// The outputs start at the input point. Only codes 9 to 14 shift it, by ±(rpx, rpy). The
 		// "left" variants move back and the "right" variants move forward.
 		ppx = px;
 		ppy = py;
-		switch (kcl) {
+		switch (kpeg) {
 		case 0:			//lt
 			return TextAlignment.TopLeft;
 		case 1:			//tc
@@ -168,9 +168,9 @@ public static class kcadelement
 	/// Same mapping as the overload above but without moving the point. The two switches must be
 	/// kept in step.
 	/// </summary>
-	public static TextAlignment GetAlignment(int kcl)
+	public static TextAlignment GetAlignment(int kpeg)
 	{
-		switch (kcl) {
+		switch (kpeg) {
 		case 0:			//lt
 			return TextAlignment.TopLeft;
 		case 1:			//tc
